@@ -84,6 +84,7 @@ public class EnemySelfer : MonoBehaviour
         //other
         playerData.instance.MaxNumberOfEnemiesPerMap = 10 - playerData.instance.Tree_MonstersRequiredToLevelUpReduction;
         ChangeMaxNumberOfEnemies();
+        UIManager.instance.ChangeEnemyCounterLevelText();
         SummonMe();
     }
 

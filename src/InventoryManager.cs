@@ -121,7 +121,7 @@ public class InventoryManager : MonoBehaviour {
   /// For a stackable, any non-full stack with that name counts as room, whatever
   /// NumberOfSlotsNeeded is.
   /// </summary>
-  public bool IsThereFreeSlots (bool IsShowNoSpace, int NumberOfSlotsNeeded, bool IsStackable = false, string NameOfStackable = "") {
+  public bool IsThereFreeSlots (bool IsShowNoSpace = false, int NumberOfSlotsNeeded = 1, bool IsStackable = false, string NameOfStackable = "") {
     if (IsStackable) {
       for (int j = 0; j < ListOfStackables.Count; j++) {
         if (ListOfStackables[j].TheItem.TheItem.ItemName == NameOfStackable && ListOfStackables[j].ItemStacks < CurrencyStackSize) {

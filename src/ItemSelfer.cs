@@ -522,7 +522,7 @@ public class ItemSelfer : MonoBehaviour
         DestroyItem();
     }
 
-    public void UnEquipAndAddToInv(bool IsChangeStats)
+    public void UnEquipAndAddToInv(bool IsChangeStats = false)
     {
         // The relic is only unequipped once the inventory has accepted it, so a full inventory
         // keeps it equipped.

@@ -7,7 +7,7 @@ using System.Security.Cryptography; //For (En/De)cryption
 public class JsonSaver : MonoBehaviour {
 
     playerData p = new playerData(); 
-    const string cryptoKey = "AAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAA="; //Base64 encoded
+    public const string cryptoKey = "AAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAA="; //Base64 encoded
     const int keySize = 256; const int ivSize = 16; //Encryption consts
 
     public static void WriteObjectToStream(Stream outputStream, playerData obj)

@@ -54,7 +54,7 @@ public class ShopManager : MonoBehaviour
 
     public void BuyRefresh()
     {
-        if (PlayerManager.instance.IsHaveEnoughScrapToSpend(DatabaseManager.GetPriceOfRefreshShop()))
+        if (PlayerManager.instance.IsHaveEnoughScrapToSpend(DatabaseManager.GetPriceOfRefreshShop(), true))
         {
             SoundManager.instance.UnleashShopBuySoundEffect();
             RefreshALLItemsInTheShop();
@@ -301,7 +301,7 @@ public class ShopManager : MonoBehaviour
             if (AccIM.IsThereFreeSlots(true))
             {
                 ItemSelfer Self = ShopInventory[IndexOfItem].TheGameObject.GetComponent<ItemSelfer>();
-                if (PlayerManager.instance.IsHaveEnoughScrapToSpend(Self.PriceToBuyFromShop))
+                if (PlayerManager.instance.IsHaveEnoughScrapToSpend(Self.PriceToBuyFromShop, true))
                 {
                     if (ShopInventory[IndexOfItem].TheItem.TheRelic != null)
                     {
@@ -318,7 +318,7 @@ public class ShopManager : MonoBehaviour
             if (AccIM.IsThereFreeSlots(true, 1, true, ShopInventory[IndexOfItem].TheItem.TheItem.ItemName))
             {
                 ItemSelfer Self = ShopInventory[IndexOfItem].TheGameObject.GetComponent<ItemSelfer>();
-                if (PlayerManager.instance.IsHaveEnoughScrapToSpend(Self.PriceToBuyFromShop))
+                if (PlayerManager.instance.IsHaveEnoughScrapToSpend(Self.PriceToBuyFromShop, true))
                 {
                     AccIM.AddItemToInventory(ShopInventory[IndexOfItem].TheItem, true, Self.MySpriteID);
                     RemoveItemFromShopInventory(IndexOfItem);

@@ -1,0 +1,1 @@
+public enum AchievementType { Level, Card, Relic, Book, World, Kills, Legendary, Resets, KnowledgeLV }

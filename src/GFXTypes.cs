@@ -1,0 +1,1 @@
+public enum GFXTypes { Click, ItemUsing }

@@ -1,0 +1,1 @@
+public enum ItemMainType { Card, Relic, World, Currency }

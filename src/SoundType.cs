@@ -1,0 +1,1 @@
+public enum SoundType { ClickAttack, ArrowHit, MonsterDeath, PotionUsage, ButtonsClick, BookUsage, EquipmentUsage, ShopBuying }

@@ -1,0 +1,1 @@
+public enum StatModifier { Raw, Click, Multi, Addi }

@@ -1,0 +1,1 @@
+public enum TypeOfHits { Idle, Dead, Critial, Normal, Dodge, NormalEnemy }

@@ -1,0 +1,17 @@
+using Xunit;
+
+public class NewGameTests : GameTest
+{
+    [Fact]
+    public void NewGameStartsAtLevelOneWithTheHudFilled()
+    {
+        Assert.Equal(1, PD.EnemiesCurrentLevel);
+        Assert.False(PD.IsFreshNewGame);
+        Assert.Equal("Gold: 0", Text("GoldText"));
+        Assert.Equal("Level 1", Text("LevelText"));
+        Assert.Equal("0 / " + PD.MaxNumberOfEnemiesPerMap, Text("KillCounterText"));
+        Assert.Contains("Hero", Text("MilestoneText"));
+        Assert.True(NoSaveData.instance.EnemyHealth > 0);
+        Assert.Contains("Enemy/EnemyHealthText", Do("show Enemy"));
+    }
+}
