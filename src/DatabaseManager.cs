@@ -156,6 +156,10 @@ public class DatabaseManager : MonoBehaviour
     private static int StartingMaxNumberOfStacks = 30;
     private static int StartingShopColumns = 6;
     /// <summary>
+    /// Hits a second of the auto clicker while its debug button has it on.
+    /// </summary>
+    private static int StartingAutoClicksPerSecond = 10;
+    /// <summary>
     /// Potion damage percent each knowledge level gives at a rebirth (ResetManager adds the same 50).
     /// </summary>
     private static float KnowledgePotionMultiplierPerLevel = 50f;
@@ -498,8 +502,8 @@ public class DatabaseManager : MonoBehaviour
 
     /// <summary>
     /// A new game: level 1, the unlock levels, drop and merchant chances, one tab, stacks of 30, the
-    /// first knowledge threshold, a generator reward and the options, then the starting stats
-    /// through PlayerManager's stat coroutines. Needs PlayerManager awake.
+    /// auto clicker's rate, the first knowledge threshold, a generator reward and the options, then
+    /// the starting stats through PlayerManager's stat coroutines. Needs PlayerManager awake.
     /// </summary>
     public static void SetPlayerDataDefaultValues()
     {
@@ -540,6 +544,7 @@ public class DatabaseManager : MonoBehaviour
         PD.NumberOfTabs = 1;
         PD.MaxNumberOfStacks = StartingMaxNumberOfStacks;
         PD.ShopColumns = StartingShopColumns;
+        PD.AutoClicksPerSecond = StartingAutoClicksPerSecond;
 
         PD.KnowledgeExpToReachLevel = KnowledgeExpNeededToGoLevel(PD.KnowledgeLevel + 1);
         PD.PotionsDamageMultiplier = 1;

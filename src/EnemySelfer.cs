@@ -917,7 +917,7 @@ public class EnemySelfer : MonoBehaviour
     {
         // The auto clicker fires at most once per frame and resets to 0, so rates above the frame
         // rate are capped by it. At 4 clicks per second a click comes every 0.25 s.
-        if(playerData.instance.AutoClicksPerSecond >= 1)
+        if(IsAutoClickerActive && playerData.instance.AutoClicksPerSecond >= 1)
         {
             TimerForClicker += Time.deltaTime;
             if(TimerForClicker >= 1f / playerData.instance.AutoClicksPerSecond)

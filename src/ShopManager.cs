@@ -341,7 +341,7 @@ public class ShopManager : MonoBehaviour
         {
             if(SpriteID == -1)
             {
-                RandomSpriteInt = UnityEngine.Random.Range(0, RelicSprites[EQType].Length - 1);
+                RandomSpriteInt = UnityEngine.Random.Range(0, RelicSprites[EQType].Length);
                 theSprite = RelicSprites[EQType][RandomSpriteInt];
             }else
             {
@@ -353,7 +353,7 @@ public class ShopManager : MonoBehaviour
         {
             if(SpriteID == -1)
             {
-                RandomSpriteInt = UnityEngine.Random.Range(0, WorldSprites.Length - 1);
+                RandomSpriteInt = UnityEngine.Random.Range(0, WorldSprites.Length);
                 theSprite = WorldSprites[RandomSpriteInt];
             }else
             {

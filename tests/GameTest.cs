@@ -51,6 +51,27 @@ public abstract class GameTest : IDisposable
 
     protected static playerData PD => playerData.instance;
 
+    /// <summary>The command target of an object: "#" and its id.</summary>
+    protected static string Id(GameObject Go) => "#" + Go.GetInstanceID();
+
+    /// <summary>Puts play at Level as the highest level reached, one kill short of clearing the map.</summary>
+    protected static void AtLevelOneKillShort(int Level)
+    {
+        PD.EnemiesMaxReachedLevel = PD.EnemiesCurrentLevel = Level;
+        PD.EnemiesKilledInThisLevelOutOfMax = PD.MaxNumberOfEnemiesPerMap - 1;
+    }
+
+    /// <summary>Clears the map of Level - 1 with one kill (its level-up unlocks run) and waits for the next enemy.</summary>
+    protected void ReachLevel(int Level)
+    {
+        AtLevelOneKillShort(Level - 1);
+        Do("click InstaKill");
+        Do("wait 0.5");
+    }
+
+    /// <summary>The command target of the item in inventory slot Index.</summary>
+    protected static string Slot(int Index) => Id(InventoryManager.Inventory[Index].TheGameObject);
+
     public void Dispose()
     {
         if (Directory.Exists(SaveFolder))

@@ -11,7 +11,8 @@ public class NewGameTests : GameTest
         Assert.Equal("Level 1", Text("LevelText"));
         Assert.Equal("0 / " + PD.MaxNumberOfEnemiesPerMap, Text("KillCounterText"));
         Assert.Contains("Hero", Text("MilestoneText"));
-        Assert.True(NoSaveData.instance.EnemyHealth > 0);
+        Assert.Equal(DatabaseManager.HealthOfEnemy(1), NoSaveData.instance.EnemyHealth);
+        Assert.StartsWith("Hero Damage: 2\nClick Damage: 2\n", Text("StatsText"));
         Assert.Contains("Enemy/EnemyHealthText", Do("show Enemy"));
     }
 }
