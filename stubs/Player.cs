@@ -216,6 +216,8 @@ namespace UnityEngine
             TMPro.TextMeshProUGUI tmp = On<TMPro.TextMeshProUGUI>(g);
             Image image = On<Image>(g);
             SpriteRenderer sr = g.GetComponent<SpriteRenderer>();
+            if (image != null && image.color.a <= 0) image = null; // fully transparent: shows nothing
+            if (sr != null && sr.color.a <= 0) sr = null;
             Selectable control = On<Selectable>(g);
             if (text == null && tmp == null && image == null && sr == null && control == null) return null;
             if (text != null) parts.Add(Quote(text.text));

@@ -74,7 +74,10 @@ public class SaveTests : GameTest
         Assert.Equal(Multiplier, PD.PlayerTotalDamageMultiplier);
     }
 
-    /// <summary>The potion slots, the inventory and the merchant as shown, without the object ids, in order.</summary>
+    /// <summary>
+    /// The potion slots, the inventory and the merchant as shown, without the object ids and the
+    /// "new" markers (a loaded item is not new), in order.
+    /// </summary>
     string Screen()
     {
         string Shown = string.Concat(Enum.GetNames(typeof(Rarity)).Select(R => Do("show Canvas/" + R + "Potions")));
@@ -82,7 +85,7 @@ public class SaveTests : GameTest
         Shown += Do("show Canvas/InventoryPanel");
         Do("click Merchant");
         Shown += Do("show Canvas/MerchantPanel");
-        return string.Join("\n", Regex.Replace(Shown, "#-?\\d+ ", "").Split('\n').OrderBy(L => L));
+        return string.Join("\n", Regex.Replace(Shown, "#-?\\d+ ", "").Split('\n').Where(L => !L.Contains("/New ")).OrderBy(L => L));
     }
 
     [Fact]
