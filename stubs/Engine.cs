@@ -371,9 +371,6 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate) =>
             invokes.Add(new Invocation { owner = owner, method = method, due = now + time, rate = rate });
 
-        internal static void CancelInvokes(MonoBehaviour owner, string method) =>
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-
         static void RunInvokes()
         {
             foreach (Invocation inv in invokes.ToArray())

@@ -61,7 +61,6 @@ namespace UnityEngine.Events
         [NonSerialized] readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveAllListeners() => listeners.Clear();
 
         /// <summary>Persistent calls first, then listeners.</summary>
         public void Invoke()
@@ -77,7 +76,6 @@ namespace UnityEngine.Events
         [NonSerialized] readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke(T0 arg0)
         {

@@ -65,7 +65,6 @@ namespace UnityEngine
             Engine.HierarchyChanged(this, was);
         }
 
-        public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -92,20 +91,6 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
-        /// <summary>Depth first over this object and its children, active objects only unless includeInactive.</summary>
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            if (!includeInactive && !activeInHierarchy) return default;
-            T own = GetComponent<T>();
-            if (own != null) return own;
-            foreach (Transform child in transform.children)
-            {
-                T found = child.gameObject.GetComponentInChildren<T>(includeInactive);
-                if (found != null) return found;
-            }
-            return default;
-        }
-
         /// <summary>The first active object with that name, in creation order.</summary>
         public static GameObject Find(string name) => Engine.AllObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
     }
@@ -118,10 +103,7 @@ namespace UnityEngine
         public Transform transform => go.transform;
         public string tag { get => go.tag; set => go.tag = value; }
         public override string name { get => go.name; set => go.name = value; }
-        public bool CompareTag(string t) => go.tag == t;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public T[] GetComponents<T>() => go.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
     }
 
     /// <summary>A component that can be enabled; the engine sends it the lifecycle messages it declares.</summary>
@@ -158,13 +140,10 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, (IEnumerator)Engine.Call(method, this, args));
         }
 
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() => Engine.StopCoroutines(this);
 
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Engine.CancelInvokes(this, null);
-        public void CancelInvoke(string methodName) => Engine.CancelInvokes(this, methodName);
     }
 
     public class YieldInstruction { }
