@@ -434,34 +434,6 @@ public class DatabaseManager : MonoBehaviour
 
     #region Defaults
     /// <summary>
-    /// The weight a rarity rolls with now: 0 while locked, else the base weight raised by the
-    /// player's rarity find (as TutorialManager.CheckLocks and PlayerManager.RarityFind set it).
-    /// </summary>
-    private static float CurrentRarityChance(Rarity TheRarity)
-    {
-        playerData PD = playerData.instance;
-        int UnlockLevel = 0;
-        if (TheRarity == Rarity.Rare)
-        {
-            UnlockLevel = PD.RareUnlockLevel;
-        }
-        else if (TheRarity == Rarity.Epic)
-        {
-            UnlockLevel = PD.EpicUnlockLevel;
-        }
-        else if (TheRarity == Rarity.Legendary)
-        {
-            UnlockLevel = PD.LegendaryUnlockLevel;
-        }
-
-        if (TheRarity != Rarity.Normal && PD.EnemiesMaxReachedLevel < UnlockLevel)
-        {
-            return 0f;
-        }
-        return RarityChanceToDrop[TheRarity] * (1f + PD.RarityIncreases / 100f);
-    }
-
-    /// <summary>
     /// Every start, after the load: the keys a save may lack, and the book and generator weights,
     /// which belong to the database. Progress, unlock levels and tree bonuses are left as loaded.
     /// </summary>
@@ -471,9 +443,10 @@ public class DatabaseManager : MonoBehaviour
 
         for (int i = 0; i < RarityChanceToDrop.Count; i++)
         {
+            // Rare, Epic and Legendary start locked at 0; TutorialManager.CheckLocks opens them.
             if (!PD.RarityChanceToDrop.ContainsKey((Rarity)i))
             {
-                PD.RarityChanceToDrop.Add((Rarity)i, CurrentRarityChance((Rarity)i));
+                PD.RarityChanceToDrop.Add((Rarity)i, (Rarity)i == Rarity.Normal ? RarityChanceToDrop[Rarity.Normal] : 0f);
             }
             if (!PD.PotionsStackSize.ContainsKey((Rarity)i))
             {
@@ -534,12 +507,6 @@ public class DatabaseManager : MonoBehaviour
         PD.EquipmentShopChance = EquipmentShopChance;
         PD.BookShopChance = BookShopChance;
         PD.DungeonShopChance = DungeonShopChance;
-
-        // Rare, Epic and Legendary start locked at 0; TutorialManager.CheckLocks opens them.
-        for (int i = 0; i < RarityChanceToDrop.Count; i++)
-        {
-            PD.RarityChanceToDrop[(Rarity)i] = CurrentRarityChance((Rarity)i);
-        }
 
         PD.NumberOfTabs = 1;
         PD.MaxNumberOfStacks = StartingMaxNumberOfStacks;
