@@ -48,8 +48,6 @@ namespace UnityEngine
                 var texture = new Texture2D(0, 0) { name = name };
                 asset = Sprite.Create(texture, new Rect(0, 0, 0, 0), new Vector2(0.5f, 0.5f));
             }
-            else if (imageExtensions.Contains(ext) && typeof(T) == typeof(Texture2D))
-                asset = new Texture2D(0, 0);
             else if (ext == ".json" && typeof(ScriptableObject).IsAssignableFrom(typeof(T)) && !typeof(T).IsAbstract && typeof(T) != typeof(ScriptableObject))
             {
                 asset = ScriptableObject.CreateInstance(typeof(T));
