@@ -179,6 +179,9 @@ public class PlayerManager : MonoBehaviour {
         PDInstance.DamageAdditive = 0;
 
         PDInstance.PlayerAttackSpeedAddi = 0;
+
+        PDInstance.CastSpeed = 0;
+        PDInstance.TotalCastSpeed = 0;
     }
 
     /// <summary>

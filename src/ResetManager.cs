@@ -137,11 +137,11 @@ public class ResetManager : MonoBehaviour
     {
         PlayerManager.instance.MakePlayerStatsZEROES();
 
-        PlayerManager.instance.StartCoroutine("FlatHeroDamage",new CustomDoubleBool(playerData.instance.StartingPlayerHeroDamage,true));
-        PlayerManager.instance.StartCoroutine("FlatClickDamage",new CustomDoubleBool(playerData.instance.StartingPlayerClickDamage,true));
+        // DamageCalculator lifts both zeroed flat damages to their starting floors, so a zero call
+        // sets them; adding the starting values on top would start the run doubled.
+        PlayerManager.instance.StartCoroutine("FlatHeroDamage",new CustomDoubleBool(0,true));
 
-        // A fixed value of 100 after zeroing. The CastSpeed fields are not cleared in
-        // MakePlayerStatsZEROES, so this adds to whatever value remains.
+        // A fixed value of 100 after zeroing.
         PlayerManager.instance.StartCoroutine("CastSpeed", new CustomFloatBool(100, true));
         PlayerManager.instance.StartCoroutine("CriticalChance",new CustomFloatBool(playerData.instance.StartingPlayerCriticalChance,true));
         PlayerManager.instance.StartCoroutine("CriticalMulti",new CustomFloatBool(playerData.instance.StartingPlayerCriticalMultiplier,true));

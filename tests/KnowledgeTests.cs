@@ -25,6 +25,7 @@ public class KnowledgeTests : GameTest
     [Fact]
     public void RebirthTurnsKnowledgeIntoPointsAndStartsTheRunAgain()
     {
+        string NewGameStats = Text("StatsText");
         Do("click DropPotion");
         Do("rclick Canvas/NormalPotions/Item(Clone)");
         Assert.True(PD.PlayerTotalHeroDamage > PD.StartingPlayerHeroDamage);
@@ -48,6 +49,9 @@ public class KnowledgeTests : GameTest
         Assert.Equal("Gold: 0", Text("GoldText"));
         Assert.Empty(InventoryManager.Inventory);
         Assert.Equal(PD.StartingPlayerHeroDamage, PD.PlayerTotalHeroDamage);
+        Assert.Contains("Click Damage: 2\n", NewGameStats);
+        Assert.Contains("Cast Speed: 100%", NewGameStats);
+        Assert.Equal(NewGameStats, Text("StatsText"));
         Assert.Equal(2, PD.PotionsStackSize.Values.Sum());
         Assert.Contains("Knowledge Points: 3", Text("KnowledgeText"));
     }
