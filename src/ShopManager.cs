@@ -45,8 +45,8 @@ public class ShopManager : MonoBehaviour
             RelicSprites.Add((EquipmentType)I, Resources.LoadAll<Sprite>("ItemsIcons/" + (EquipmentType)I));
         }
         WorldSprites = Resources.LoadAll<Sprite>("WorldsIcons");
-        // The slot count is fixed here, e.g. 6 columns times 1 row gives 6 slots. Changing
-        // ShopColumns afterwards does not resize the grid.
+        // The slot count is set here, e.g. 6 columns times 1 row gives 6 slots. AddAnotherColumn
+        // resizes the grid when ShopColumns grows.
         MaxNumberOfItemsALLinventory = playerData.instance.ShopColumns * Rows;
         AccIM = GameObject.Find("InventoryManager").GetComponent<InventoryManager>();
         ResetPosAndOccList();
@@ -83,7 +83,11 @@ public class ShopManager : MonoBehaviour
 
     public void AddAnotherColumn()
     {
-        Debug.Log("Fix Shop");
+        playerData.instance.ShopColumns++;
+        MaxNumberOfItemsALLinventory = playerData.instance.ShopColumns * Rows;
+        PositionsAndOccupation.Clear();
+        ResetPosAndOccList();
+        RefreshALLItemsInTheShop();
     }
 
     /// <summary>

@@ -1,12 +1,10 @@
-using System;
-using System.IO;
 using System.Linq;
 using Xunit;
 
 public class DebugTests : GameTest
 {
     [Fact]
-    public void TheDebugButtonsDropItemsToggleTheAutoClickerAndAskForAColumn()
+    public void TheDebugButtonsDropItemsToggleTheAutoClickerAndAddAMerchantColumn()
     {
         Do("click DropPotion");
         Do("click DropEquipment");
@@ -25,11 +23,11 @@ public class DebugTests : GameTest
         Do("wait 1");
         Assert.Equal(Kills, PD.HowManyMonstersKilled);
 
-        StringWriter Log = new StringWriter();
-        TextWriter Error = Console.Error;
-        Console.SetError(Log);
         Do("click AddColumn");
-        Console.SetError(Error);
-        Assert.Contains("Fix Shop", Log.ToString());
+        Assert.Equal(7, ShopManager.ShopInventory.Count);
+        Do("click Options");
+        Do("click Save");
+        StartGame();
+        Assert.Equal(7, ShopManager.ShopInventory.Count);
     }
 }

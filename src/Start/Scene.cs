@@ -132,18 +132,20 @@ public static class Scene
         ES.IdleModeGO = Ui("IdleModeGroup", Stats, 0, -150, 300, 60);
         UI.DisableClickToggle = Tog("IdleMode", ES.IdleModeGO.transform, 0, 0, MG, "IsDisableClickAndDoubleAttackSpeed");
 
-        // Merchant: one row of ShopColumns slots.
+        // Merchant: one row of ShopColumns slots, on a panel wide enough for four more columns (AddColumn).
         Transform Shop = UI.Panels[(int)MenuEnum.Merchant].transform;
         SM.BGRect = Shop.GetComponent<RectTransform>();
-        SM.ItemsParent = Ui("ShopItems", Shop, 0, 0, 560, 200).transform;
+        Shop.localPosition = new Vector3(430, 50, 0);
+        SM.BGRect.sizeDelta = new Vector2(1000, 760);
+        SM.ItemsParent = Ui("ShopItems", Shop, 0, 0, 960, 200).transform;
         SM.SlotsParent = SM.ItemsParent;
-        SM.X1Y1 = Obj("ShopX1Y1", Shop, -230, 130).transform;
-        SM.X2Y1 = Obj("ShopX2Y1", Shop, -135, 130).transform;
-        SM.X1Y2 = Obj("ShopX1Y2", Shop, -230, 30).transform;
-        Btn("Refresh", Shop, -200, 300, SM, "BuyRefresh");
-        UI.RefreshShopPriceText = Tmp("RefreshPriceText", Shop, 80, 300);
-        Btn("Frame", Shop, -200, 240, SM, "ShowFrame");
-        SM.ShopFrameGo = Img("ShopFrame", Shop, 0, 130, 560, 140, new Color(0.6f, 0.5f, 0.3f, 0.5f)).gameObject;
+        SM.X1Y1 = Obj("ShopX1Y1", Shop, -430, 130).transform;
+        SM.X2Y1 = Obj("ShopX2Y1", Shop, -335, 130).transform;
+        SM.X1Y2 = Obj("ShopX1Y2", Shop, -430, 30).transform;
+        Btn("Refresh", Shop, -400, 300, SM, "BuyRefresh");
+        UI.RefreshShopPriceText = Tmp("RefreshPriceText", Shop, -120, 300);
+        Btn("Frame", Shop, -400, 240, SM, "ShowFrame");
+        SM.ShopFrameGo = Img("ShopFrame", Shop, 0, 130, 960, 140, new Color(0.6f, 0.5f, 0.3f, 0.5f)).gameObject;
 
         // Worlds: knowledge and rebirth.
         Transform Worlds = UI.Panels[(int)MenuEnum.Worlds].transform;
