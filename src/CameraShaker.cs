@@ -5,6 +5,8 @@ public class CameraShaker : MonoBehaviour
 {
     public float duration;
     public float magnitude;
+    private int RunningShakes;
+    private Vector3 originalCamPos;
 
     public void ShakeCamera(float Duration,float Magnitude)
     {
@@ -12,7 +14,8 @@ public class CameraShaker : MonoBehaviour
         magnitude = Magnitude;
 
         // Each call starts another coroutine, and all running coroutines read the same duration
-        // and magnitude fields.
+        // and magnitude fields. Only the first records the rest position, and only the last to
+        // end restores it.
         StartCoroutine("Shake");
     }
 
@@ -20,7 +23,7 @@ public class CameraShaker : MonoBehaviour
     {
         float elapsed = 0.0f;
 
-        Vector3 originalCamPos = transform.position;
+        if (RunningShakes++ == 0) originalCamPos = transform.position;
 
         while (elapsed < duration)
         {
@@ -44,6 +47,6 @@ public class CameraShaker : MonoBehaviour
             yield return null;
         }
 
-        transform.position = originalCamPos;
+        if (--RunningShakes == 0) transform.position = originalCamPos;
     }
 }

@@ -173,8 +173,9 @@ public class InventoryManager : MonoBehaviour {
       CardsAndGos[ItemToAdd.TheCard.ItemRarity] = iS;
     } else {
       if (ItemToAdd.TheCard.CardLevel >= HighestCardLevel[ItemToAdd.TheCard.ItemRarity]) {
-        // The new card was appended last, so Count - 1 is its index in the saved list.
-        CardsAndGos[ItemToAdd.TheCard.ItemRarity].ChangeItemInfo (ItemToAdd, playerData.instance.SavedPotionsInventory[ItemToAdd.TheCard.ItemRarity].Count - 1);
+        // The display keeps the card's own index in the saved list; during load that need not be
+        // the last one.
+        CardsAndGos[ItemToAdd.TheCard.ItemRarity].ChangeItemInfo (ItemToAdd, playerData.instance.SavedPotionsInventory[ItemToAdd.TheCard.ItemRarity].IndexOf (ItemToAdd));
         HighestCardLevel[ItemToAdd.TheCard.ItemRarity] = ItemToAdd.TheCard.CardLevel;
       }
       CardsAndGos[ItemToAdd.TheCard.ItemRarity].ChangeStacks (playerData.instance.PotionsStackSize[ItemToAdd.TheCard.ItemRarity]);
@@ -222,6 +223,7 @@ public class InventoryManager : MonoBehaviour {
         IndexOfHighestCard = i;
       }
     }
+    this.HighestCardLevel[TheRarity] = HighestCardLevel;
     CardsAndGos[TheRarity].ChangeItemInfo (playerData.instance.SavedPotionsInventory[TheRarity][IndexOfHighestCard], IndexOfHighestCard);
     return true;
   }
@@ -233,11 +235,11 @@ public class InventoryManager : MonoBehaviour {
     }
 
     // A stackable joins the first stack with the same name that holds fewer than 99 before any new
-    // slot is used.
+    // slot is used. During load a unit joins only the stack at its own saved slot.
     if (ItemToAdd.TheItem.IsStackable) {
       for (int i = 0; i < ListOfStackables.Count; i++) {
         if (ListOfStackables[i].TheItem.TheItem.ItemName == ItemToAdd.TheItem.ItemName &&
-          ListOfStackables[i].ItemStacks < CurrencyStackSize) {
+          ListOfStackables[i].ItemStacks < CurrencyStackSize && (!IsCalledFromLoad || ListOfStackables[i].ItemNumberInInventory == ItemIndex)) {
           /*Add a stack*/
           ListOfStackables[i].ItemStacks++;
           Inventory[ListOfStackables[i].ItemNumberInInventory].TheGameObject.GetComponent<ItemSelfer> ().ChangeStacks (ListOfStackables[i].ItemStacks);
@@ -630,8 +632,9 @@ public class InventoryManager : MonoBehaviour {
             AddItemToInventory (ListOfStackables[j].TheItem);
             if (ReduceStackableSize (ListOfStackables[j].ItemNumberInInventory)) {
               // True means j's last unit was taken and its entry removed from ListOfStackables, so
-              // the loop bound shrinks to match the list.
+              // the loop bound shrinks to match the list and the next stack, now at j, is visited.
               count--;
+              j--;
             }
           }
           if (ListOfStackables[i].ItemStacks >= CurrencyStackSize) {

@@ -243,12 +243,14 @@ public class ItemSelfer : MonoBehaviour
             // Right-click outside the shop uses or equips; inside the shop it buys.
             if (MyHome != ItemHome.Shop)
             {
-                // A right-click while a book is armed only cancels the targeting and does nothing
-                // else.
+                // A right-click while a book is armed only cancels the targeting, with the cursor,
+                // and does nothing else.
                 if (IsClickedOnCurrency)
                 {
                     IsClickedOnCurrency = false;
                     WhichCurrency = null;
+                    NoSaveData.instance.IsClickingOnCurrency = false;
+                    Cursor.SetCursor(null, Vector2.zero, CursorMode.Auto);
                     return;
                 }
                 else
@@ -355,7 +357,7 @@ public class ItemSelfer : MonoBehaviour
 
         // S or either Shift held during a left-click sells, but only from the main inventory and
         // not while a book is armed.
-        if ((((Input.GetKey(KeyCode.S) && Input.GetMouseButtonDown(0)) || (Input.GetKey(KeyCode.LeftShift) && Input.GetMouseButtonDown(0))) || (Input.GetKey(KeyCode.RightShift) && Input.GetMouseButtonDown(0))))
+        else if ((((Input.GetKey(KeyCode.S) && Input.GetMouseButtonDown(0)) || (Input.GetKey(KeyCode.LeftShift) && Input.GetMouseButtonDown(0))) || (Input.GetKey(KeyCode.RightShift) && Input.GetMouseButtonDown(0))))
         {
             if (!IsClickedOnCurrency && MyHome == ItemHome.Inventory)
             {

@@ -70,7 +70,7 @@ public class JsonSaver : MonoBehaviour {
         try
         {//using is same as try{}finally{if(obj is IDisposable)obj.Dispose()} but shorter to write
             // FileMode.Create overwrites the save on every run.
-            using (FileStream outputFile = new FileStream(Application.dataPath + "/class.dat", FileMode.Create))
+            using (FileStream outputFile = new FileStream(Application.persistentDataPath + "/class.dat", FileMode.Create))
             {
                 using (CryptoStream writeStream = CreateEncryptionStream(key, outputFile)) //MUST use same key
                 {
@@ -79,10 +79,10 @@ public class JsonSaver : MonoBehaviour {
             }
         }
         catch (Exception e)
-        { Debug.Log(e.Message); }
+        { Debug.Log(e.Message); return; }
         playerData loadedClass;
         /// Open the file to be decrypted and put into
-        FileStream inputFile = new FileStream(Application.dataPath + "/class.dat", FileMode.Open);
+        FileStream inputFile = new FileStream(Application.persistentDataPath + "/class.dat", FileMode.Open);
         try
         {
             using (CryptoStream readStream = CreateDecryptionStream(key, inputFile))

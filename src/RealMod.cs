@@ -51,7 +51,7 @@ public class RealMod
             TheDoubleValue = DatabaseManager.HeroDamageOfRelic(TheLevel, TheFloatValue);
         }
 
-        string LoweringNumberNotation = FunctionsNeeded.instance.DisplayNumberAsNumberSuffix(TheDoubleValue);
+        string LoweringNumberNotation = FunctionsNeeded.instance.DisplayNumberAsNumberSuffix(TheDoubleValue * playerData.instance.PlayerTotalDamageMultiplier);
         ModDisplayCorrected = TheMod.ModDisplayName.Replace("#VALUE#", LoweringNumberNotation);
     }
 

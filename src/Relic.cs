@@ -29,8 +29,7 @@ public class Relic : Item
             ItemRarity = MyFather.ItemRarity;
         }
 
-        // A null MyFather leaves MyRealFather null, and the rarity copy in RerollRarityAndMods
-        // then throws.
+        // A null MyFather leaves MyRealFather null, and the rarity copies then skip it.
         RerollRarityAndMods();
     }
 
@@ -50,7 +49,7 @@ public class Relic : Item
             }
         }
 
-        MyRealFather.ItemRarity = ItemRarity;
+        if (MyRealFather != null) MyRealFather.ItemRarity = ItemRarity;
 
         // Reroll the Mods and their Amount
         GainNewModsAndRemoveCurrent();
@@ -132,7 +131,7 @@ public class Relic : Item
             }
         }
 
-        MyRealFather.ItemRarity = ItemRarity;
+        if (MyRealFather != null) MyRealFather.ItemRarity = ItemRarity;
 
         DoTheMathForChangingRarity(OldRarity, ItemRarity);
     }
@@ -142,7 +141,7 @@ public class Relic : Item
         Rarity OldRarity = ItemRarity;
         ItemRarity = WhichRarity;
 
-        MyRealFather.ItemRarity = ItemRarity;
+        if (MyRealFather != null) MyRealFather.ItemRarity = ItemRarity;
 
         DoTheMathForChangingRarity(OldRarity, WhichRarity);
     }

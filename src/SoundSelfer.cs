@@ -30,6 +30,12 @@ public class SoundSelfer : MonoBehaviour
 		// Called by name, so renaming SoundEnded breaks this without a compile error.
 		Invoke("SoundEnded", InvokeWait);
 	}
+	// A new object is enabled once on creation and again when the pool hands it out, so the
+	// return scheduled by the first enable is dropped when the pool deactivates it.
+	void OnDisable()
+	{
+		CancelInvoke("SoundEnded");
+	}
 	void SoundEnded()
 	{
 		MySource.Pause();

@@ -104,7 +104,7 @@ public class TooltipManager : MonoBehaviour
         if (IsComparer)
         {
             float ff = BackgroundRect.sizeDelta.x + 15;
-            if (WhichCorner == 1 || WhichCorner == 3)
+            if (WhichCorner == 1 || WhichCorner == 4)
             {
                 TakenVec2.x += ff;
             }

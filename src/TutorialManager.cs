@@ -286,7 +286,7 @@ public class TutorialManager : MonoBehaviour {
     public void ChangeTextSizes() {
         int LargestLineIndex = 0;
         // Needs at least one line of info; an empty tooltip would fail on lineInfo[0].
-        for (int i = 0; i < TooltipText.textInfo.lineInfo.Length; i++) {
+        for (int i = 0; i < TooltipText.textInfo.lineCount; i++) {
             if (TooltipText.textInfo.lineInfo[i].characterCount > TooltipText.textInfo.lineInfo[LargestLineIndex].characterCount) {
                 LargestLineIndex = i;
             }

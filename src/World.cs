@@ -59,7 +59,7 @@ public class World : Item {
         }
 
         // The parent item's rarity is kept in step with this one.
-        MyRealFather.ItemRarity = ItemRarity;
+        if (MyRealFather != null) MyRealFather.ItemRarity = ItemRarity;
 
         GainNewModsAndRemoveCurrent();
     }
@@ -221,7 +221,7 @@ public class World : Item {
             }
         }
 
-        MyRealFather.ItemRarity = ItemRarity;
+        if (MyRealFather != null) MyRealFather.ItemRarity = ItemRarity;
 
         // Existing mods are kept. Only the surplus or shortfall for the new rarity is adjusted.
         DoTheMathForChangingRarity(OldRarity, ItemRarity);
@@ -230,7 +230,7 @@ public class World : Item {
         Rarity OldRarity = ItemRarity;
         ItemRarity = WhichRarity;
 
-        MyRealFather.ItemRarity = ItemRarity;
+        if (MyRealFather != null) MyRealFather.ItemRarity = ItemRarity;
 
         DoTheMathForChangingRarity(OldRarity, WhichRarity);
     }

@@ -371,6 +371,9 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate) =>
             invokes.Add(new Invocation { owner = owner, method = method, due = now + time, rate = rate });
 
+        internal static void CancelInvoke(MonoBehaviour owner, string method) =>
+            invokes.RemoveAll(inv => inv.owner == owner && inv.method == method);
+
         static void RunInvokes()
         {
             foreach (Invocation inv in invokes.ToArray())
@@ -509,8 +512,6 @@ namespace UnityEngine
 
         /// <summary>OnApplicationQuit runs on every script, then the player ends.</summary>
         public static void Quit() => Engine.Quit();
-
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
 
         /// <summary>GAME_DATA_PATH if set, else LocalApplicationData/IdleClickerRPG; created if missing.</summary>
         public static string persistentDataPath

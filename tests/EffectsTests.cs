@@ -37,5 +37,12 @@ public class EffectsTests : GameTest
         Do("wait 18");
         Assert.InRange(Find("Mist").transform.position.x - (-700 + 15 * Time.time), -1, 1);
         Assert.True(Find("Meteor").transform.position.x > -1000);
+
+        // A crit during a shake, and a click while the last click's sound still plays.
+        Do("click Enemy");
+        Do("click Enemy");
+        Assert.Equal(2, Active("SoundManager", "SoundClickAttack"));
+        Do("wait 1");
+        Assert.Equal(Vector3.zero, Find("AllBG").transform.position);
     }
 }

@@ -42,6 +42,17 @@ public class ItemTests : GameTest
         Assert.Equal(0, PD.PotionsStackSize[Rarity.Normal]);
         Assert.Equal(Click, PD.PlayerTotalClickDamage, 6);
         Assert.Equal(5, PD.HowManyPotionUsed);
+
+        // After a load, the potion drunk is the highest one shown, wherever it is in the saved list.
+        EnemySelfer ES = Find("Enemy").GetComponent<EnemySelfer>();
+        ES.DropPotion(false, 3);
+        ES.DropPotion(false, 5);
+        ES.DropPotion(false, 2);
+        Do("click Options");
+        Do("click Save");
+        StartGame();
+        Do("rclick " + NormalPotion);
+        Assert.Equal(new[] { 3, 2 }, PD.SavedPotionsInventory[Rarity.Normal].Select(C => C.TheCard.CardLevel));
     }
 
     [Fact]

@@ -63,6 +63,14 @@ public class SaveTests : GameTest
         Assert.Contains(InventoryManager.Inventory.Values, I => I.TheItem.TheWorld != null);
         Assert.Contains(InventoryManager.Inventory.Values, I => I.TheItem.TheCurrency != null);
         Assert.NotEmpty(ShopManager.ShopInventory);
+        // Two part stacks of one book: a full one with a book taken out, and the rest.
+        for (int i = 0; i < 100; i++)
+        {
+            Find("Enemy").GetComponent<EnemySelfer>().DropBook((int)TypesOfCurrencies.RerollTheStats);
+        }
+        Do("rclick " + Slot(PD.SavedMainInventory.First(S => S.Value.StackSize == 99).Key));
+        Do("lclick " + Id(InventoryManager.Inventory.Values.First(I => I.TheItem.TheRelic != null).TheGameObject));
+        Assert.Contains(PD.SavedMainInventory.Values, S => S.StackSize == 98);
         double Multiplier = PD.PlayerTotalDamageMultiplier;
         string Before = Screen();
         Do("click Options");

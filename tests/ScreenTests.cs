@@ -79,8 +79,22 @@ public class ScreenTests : GameTest
         Assert.Equal("<sprite=0>" + Same.TheGameObject.GetComponent<ItemSelfer>().PriceWhenSold, Text("TooltipManager/LowerPart/Price"));
         Assert.Equal(Slot + " (Equipped)", Text("TooltipManagerComparer/Name"));
         Assert.True(Find("TooltipManagerComparer").transform.position.x < 5000);
+        Assert.Equal(515f, Find("TooltipManagerComparer").transform.position.x - Find("TooltipManager").transform.position.x);
         Do("unhover");
         Assert.Equal(5000f, Find("TooltipManager").transform.position.x);
+
+        // With the first ten slots full, the swapped-out relic goes to the third row, below the
+        // middle of the screen; the comparer still sits a width plus 15 beyond the tooltip.
+        while (InventoryManager.Inventory.Count < 10)
+        {
+            Do("click DropEquipment");
+        }
+        Do("rclick " + Id(Same.TheGameObject));
+        GameObject Back = InventoryManager.Inventory.Values.Single(I => I.TheItem == Equipped.TheItem).TheGameObject;
+        Assert.True(Back.transform.position.y < 0);
+        Do("hover " + Id(Back));
+        Assert.Equal(515f, Find("TooltipManagerComparer").transform.position.x - Find("TooltipManager").transform.position.x);
+        Do("unhover");
 
         PD.EnemiesMaxReachedLevel = PD.EnemiesCurrentLevel = 16;
         Do("click DropPotion");
