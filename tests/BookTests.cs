@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Job 10: a book armed by a right-click and spent on the item left-clicked next, its refusals, and Book of Senah.</summary>
+/// <summary>A book armed by a right-click and spent on the item left-clicked next, its refusals, and Book of Senah.</summary>
 public class BookTests : GameTest
 {
     EnemySelfer ES => Find("Enemy").GetComponent<EnemySelfer>();

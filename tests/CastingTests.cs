@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 13: the resources generator's bar, its button and each reward it shows.</summary>
+/// <summary>The resources generator's bar, its button and each reward it shows.</summary>
 public class CastingTests : GameTest
 {
     static readonly Dictionary<CastingFunctions, string> Shown = new Dictionary<CastingFunctions, string>

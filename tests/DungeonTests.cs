@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Job 12: running a dungeon from the inventory, its refusal while one runs, its mods and its rewards.</summary>
+/// <summary>Running a dungeon from the inventory, its refusal while one runs, its mods and its rewards.</summary>
 public class DungeonTests : GameTest
 {
     EnemySelfer ES => Find("Enemy").GetComponent<EnemySelfer>();

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 2 to 4: clicking the enemy, the boss timer, the level arrows and the hero.</summary>
+/// <summary>Clicking the enemy, the boss timer, the level arrows and the hero.</summary>
 public class FightTests : GameTest
 {
     float HealthFill => Find("Enemy/EnemyHealthBar").GetComponent<Image>().fillAmount;

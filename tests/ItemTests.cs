@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 6 to 9: drinking potions, equipping relics, selling, and the inventory's sort, tabs and stacks.</summary>
+/// <summary>Drinking potions, equipping relics, selling, and the inventory's sort, tabs and stacks.</summary>
 public class ItemTests : GameTest
 {
     const string NormalPotion = "Canvas/NormalPotions/Item(Clone)";

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Job 5: what kills drop and where it goes, the pity chance, and the full-inventory and full-stack refusals.</summary>
+/// <summary>What kills drop and where it goes, the pity chance, and the full-inventory and full-stack refusals.</summary>
 public class LootTests : GameTest
 {
     static int Potions => PD.PotionsStackSize.Values.Sum();

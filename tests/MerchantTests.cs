@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 11: the merchant's unlock, refresh, buying with its gold and slot checks, the frame and the tree's price cut.</summary>
+/// <summary>The merchant's unlock, refresh, buying with its gold and slot checks, the frame and the tree's price cut.</summary>
 public class MerchantTests : GameTest
 {
     static ItemSelfer Selfer(int Index) => ShopManager.ShopInventory[Index].TheGameObject.GetComponent<ItemSelfer>();
