@@ -111,11 +111,11 @@ public class InventoryManager : MonoBehaviour {
   }
   public int HowManySlotsLeft (bool IsShowNoSpace, int NumberOfSlotsNeeded = 0) {
     // Counts free slots across all tabs, not just the shown one.
-    int MaxFreeSlots = PositionsAndOccupation.Count (c => !c.IsOccupied);
-    if (IsShowNoSpace && MaxFreeSlots < NumberOfSlotsNeeded) {
+    int FreeSlots = PositionsAndOccupation.Count (c => !c.IsOccupied);
+    if (IsShowNoSpace && FreeSlots < NumberOfSlotsNeeded) {
       UIManager.instance.ShowMessage (ErrorMessageBoxCallers.NoInventorySlotsLeft);
     }
-    return MaxFreeSlots;
+    return FreeSlots;
   }
   /// <summary>
   /// For a stackable, any non-full stack with that name counts as room, whatever
@@ -130,8 +130,7 @@ public class InventoryManager : MonoBehaviour {
       }
     }
 
-    int MaxFreeSlots = HowManySlotsLeft (IsShowNoSpace, NumberOfSlotsNeeded);
-    if (MaxFreeSlots < NumberOfSlotsNeeded) {
+    if (HowManySlotsLeft (IsShowNoSpace, NumberOfSlotsNeeded) < NumberOfSlotsNeeded) {
       return false;
     } else {
       return true;
@@ -376,9 +375,7 @@ public class InventoryManager : MonoBehaviour {
     }
 
     PositionsAndOccupation[indexOfItemRemoved].IsOccupied = false;
-    ItemSelfer GoItemSelfer = Inventory[indexOfItemRemoved].TheGameObject.GetComponent<ItemSelfer> ();
-
-    GoItemSelfer.DestroyItem ();
+    Inventory[indexOfItemRemoved].TheGameObject.GetComponent<ItemSelfer> ().DestroyItem ();
     Inventory.Remove (indexOfItemRemoved);
   }
   private int TakeIndexOfPos () {
@@ -399,23 +396,23 @@ public class InventoryManager : MonoBehaviour {
   public bool EquipRelic (ALLItemTypes ItemToEquipd, int TheSprite, bool IsLoad = false, int TheSlot = -1) {
     EquipmentType EQType = ItemToEquipd.TheRelic.EQType;
     /* if we already have occupied the place, we unequip the old relic back to the inventory first, then we set the place as occupied again. */
-    if (RelicsAndIsOccupied[(EQType)]) {
+    if (RelicsAndIsOccupied[EQType]) {
       // Moving the old relic back needs one free slot. If none is left, a message is shown and the
       // equip is refused.
       if (!IsThereFreeSlots (true, 1)) {
         return false;
       }
-      RelicsAndGos[(EQType)].GetComponent<ItemSelfer> ().UnEquipAndAddToInv ();
+      RelicsAndGos[EQType].GetComponent<ItemSelfer> ().UnEquipAndAddToInv ();
     }
 
-    RelicsAndIsOccupied[(EQType)] = true;
+    RelicsAndIsOccupied[EQType] = true;
 
     GameObject Go = GameObject.Instantiate (ItemGoPrefab, RelicParent[(int)EQType]);
     Go.transform.position = RelicParent[(int)EQType].position;
 
     CustomSpriteInt GotSprite = GetSpriteRandomly (ItemMainType.Relic, ItemToEquipd.TheRelic.EQType, TheSprite);
     Go.GetComponent<ItemSelfer> ().TakeInfo (ItemToEquipd, (int)EQType, ItemHome.RelicInv, false, GotSprite);
-    RelicsAndGos[(EQType)] = Go;
+    RelicsAndGos[EQType] = Go;
 
     AchievementManager.instance.CheckForAchievements ();
     /*  if the Load of the relic has been initiated by the Load function
@@ -427,10 +424,10 @@ public class InventoryManager : MonoBehaviour {
     and since it was called manualy, then we must add it to player Data. */
     if (!IsLoad) {
       // Saved by equipment type with a stack size of 1, so each type keeps at most one relic.
-      if (playerData.instance.SavedEquipmentInventory.ContainsKey ((EQType))) {
-        playerData.instance.SavedEquipmentInventory[(EQType)] = new ItemsSaveData (ItemToEquipd, 1, GotSprite.SId);
+      if (playerData.instance.SavedEquipmentInventory.ContainsKey (EQType)) {
+        playerData.instance.SavedEquipmentInventory[EQType] = new ItemsSaveData (ItemToEquipd, 1, GotSprite.SId);
       } else {
-        playerData.instance.SavedEquipmentInventory.Add ((EQType), new ItemsSaveData (ItemToEquipd, 1, GotSprite.SId));
+        playerData.instance.SavedEquipmentInventory.Add (EQType, new ItemsSaveData (ItemToEquipd, 1, GotSprite.SId));
       }
     }
     return true;
@@ -585,12 +582,12 @@ public class InventoryManager : MonoBehaviour {
       // A value above zero means a free slot lies before this item, so moving it lowers its index.
       // Items with no free slot before them stay where they are.
       if ((OccupiedPositions.Count - i - 1) >= 0 && EntireRangeOfIndexes[OccupiedPositions[OccupiedPositions.Count - i - 1]] > 0) {
-        ALLItemTypes LastIndex = Inventory[OccupiedPositions[OccupiedPositions.Count - i - 1]].TheItem;
-        if (!LastIndex.TheItem.IsStackable) {
+        ALLItemTypes LastItem = Inventory[OccupiedPositions[OccupiedPositions.Count - i - 1]].TheItem;
+        if (!LastItem.TheItem.IsStackable) {
           int SpriteOfTheElement = Inventory[OccupiedPositions[OccupiedPositions.Count - i - 1]].TheGameObject.GetComponent<ItemSelfer> ().MySpriteID;
           // The item is added before its old slot is freed, so TakeIndexOfPos hands it the lowest
           // free slot. Passing its sprite ID keeps the same icon.
-          AddItemToInventory (LastIndex, false, SpriteOfTheElement);
+          AddItemToInventory (LastItem, false, SpriteOfTheElement);
           RemoveItemFromInventory (OccupiedPositions[OccupiedPositions.Count - i - 1]);
         } else {
           for (int j = 0; j < ListOfStackables.Count; j++) {
@@ -603,7 +600,7 @@ public class InventoryManager : MonoBehaviour {
                 ReduceStackableSize (ListOfStackables[j].ItemNumberInInventory);
               }
               for (int y = 0; y < NumberOfStacks; y++) {
-                AddItemToInventory (LastIndex);
+                AddItemToInventory (LastItem);
               }
               break;
             }

@@ -537,9 +537,9 @@ public class ItemSelfer : MonoBehaviour
     private void RemoveALLStatsEquipment()
     {
         // The keys are copied with ToList before looping.
-        foreach (int EQType in playerData.instance.SavedEquipmentInventory.Keys.ToList())
+        foreach (EquipmentType EQType in playerData.instance.SavedEquipmentInventory.Keys.ToList())
         {
-            ItemsSaveData itemData = playerData.instance.SavedEquipmentInventory[(EquipmentType)EQType];
+            ItemsSaveData itemData = playerData.instance.SavedEquipmentInventory[EQType];
 
             itemData.TheItem.TheRelic.RemoveModsStats();
         }
@@ -547,9 +547,9 @@ public class ItemSelfer : MonoBehaviour
 
     private void ApplyALLStatsEquipment()
     {
-        foreach (int EQType in playerData.instance.SavedEquipmentInventory.Keys.ToList())
+        foreach (EquipmentType EQType in playerData.instance.SavedEquipmentInventory.Keys.ToList())
         {
-            ItemsSaveData itemData = playerData.instance.SavedEquipmentInventory[(EquipmentType)EQType];
+            ItemsSaveData itemData = playerData.instance.SavedEquipmentInventory[EQType];
 
             itemData.TheItem.TheRelic.ApplyModsStats();
         }

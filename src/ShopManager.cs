@@ -97,7 +97,7 @@ public class ShopManager : MonoBehaviour
     /// </summary>
     private void PutItemInTheShop()
     {
-        float Ran = 0;
+        float ChanceCurrentValue = 0;
 
         float DungeonChanceAfter = playerData.instance.DungeonShopChance;
 
@@ -113,8 +113,8 @@ public class ShopManager : MonoBehaviour
         float RandomNumber = UnityEngine.Random.Range(1, AllChances.Sum());
         for (int I = 0; I < AllChances.Length; I++)
         {
-            Ran += AllChances[I];
-            if (RandomNumber <= Ran)
+            ChanceCurrentValue += AllChances[I];
+            if (RandomNumber <= ChanceCurrentValue)
             {
                 if (I == 0 && playerData.instance.EnemiesCurrentLevel >= playerData.instance.EquipmentUnlockLevel)
                 {
@@ -156,11 +156,11 @@ public class ShopManager : MonoBehaviour
             }
         }
 
-        // Currency index 6 is held back until IdleBookUnlockLevel is reached, and index 0 is given
+        // The idle book is held back until IdleBookUnlockLevel is reached, and GoldenPaper is given
         // instead.
-        if (LotteryNumber == 6 && playerData.instance.EnemiesMaxReachedLevel < playerData.instance.IdleBookUnlockLevel)
+        if (LotteryNumber == (int)TypesOfCurrencies.DarkWater && playerData.instance.EnemiesMaxReachedLevel < playerData.instance.IdleBookUnlockLevel)
         {
-            LotteryNumber = 0;
+            LotteryNumber = (int)TypesOfCurrencies.GoldenPaper;
         }
         // The index into CurrenciesList is the enum value of the drawn currency type.
         Item NewItem = new Item(DatabaseManager.CurrenciesList[LotteryNumber].ItemName, ItemMainType.Currency, Rarity.Normal);
@@ -196,14 +196,14 @@ public class ShopManager : MonoBehaviour
         for (int i = 0; i < MaxNumberOfItemsALLinventory; i++)
         {
             // The position is captured before stepping, so slot i gets its own cell.
-            Vector2 You = new Vector2(XStart, YStart);
+            Vector2 PosToAdd = new Vector2(XStart, YStart);
             XStart += XOffset;
             if ((i + 1) % playerData.instance.ShopColumns == 0)
             {
                 XStart = X1Y1.position.x;
                 YStart += YOffset;
             }
-            PositionsAndOccupation.Add(new CustomBoolIntVector2(false, 0, You));
+            PositionsAndOccupation.Add(new CustomBoolIntVector2(false, 0, PosToAdd));
         }
     }
 
@@ -288,8 +288,7 @@ public class ShopManager : MonoBehaviour
             playerData.instance.SavedShopInventory.Remove(indexOfItemRemoved);
         }
         PositionsAndOccupation[indexOfItemRemoved].IsOccupied = false;
-        ItemSelfer G = ShopInventory[indexOfItemRemoved].TheGameObject.GetComponent<ItemSelfer>();
-        G.DestroyItem();
+        ShopInventory[indexOfItemRemoved].TheGameObject.GetComponent<ItemSelfer>().DestroyItem();
         ShopInventory.Remove(indexOfItemRemoved);
     }
 
@@ -399,17 +398,17 @@ public class ShopManager : MonoBehaviour
     /// </summary>
     private int TakeIndexOfPos()
     {
-        int question = 99999;
+        int IndexOfFreePos = 99999;
         for (int i = 0; i < PositionsAndOccupation.Count; i++)
         {
             if (!PositionsAndOccupation[i].IsOccupied)
             {
-                question = i;
+                IndexOfFreePos = i;
                 PositionsAndOccupation[i].IsOccupied = true;
                 break;
             }
         }
-        return question;
+        return IndexOfFreePos;
     }
 
     public void RemoveAllItemsFromShopInventory(bool isLoad = false)
