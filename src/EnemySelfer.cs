@@ -871,7 +871,7 @@ public class EnemySelfer : MonoBehaviour
 
     public void SetInfosForEnemy(int Level)
     {
-        double Hell = DatabaseManager.HealthOfEnemy(Level);
+        double Health = DatabaseManager.HealthOfEnemy(Level);
 
         if (IsBoss)
         {
@@ -880,32 +880,32 @@ public class EnemySelfer : MonoBehaviour
             // keeps 0.8 of the multiplier.
             if (Level > 25)
             {
-                Hell *= DatabaseManager.BossHealthMultiplier * (1 - playerData.instance.BossHealthReduction / 100);
+                Health *= DatabaseManager.BossHealthMultiplier * (1 - playerData.instance.BossHealthReduction / 100);
             }
            else if (Level > 20)
             {
-                Hell *= DatabaseManager.BossHealthMultiplierForFifthBoss * (1 - playerData.instance.BossHealthReduction / 100);
+                Health *= DatabaseManager.BossHealthMultiplierForFifthBoss * (1 - playerData.instance.BossHealthReduction / 100);
             }
             else if (Level > 15)
             {
-                Hell *= DatabaseManager.BossHealthMultiplierForFourthBoss * (1 - playerData.instance.BossHealthReduction / 100);
+                Health *= DatabaseManager.BossHealthMultiplierForFourthBoss * (1 - playerData.instance.BossHealthReduction / 100);
             }
             else if (Level > 10)
             {
-                Hell *= DatabaseManager.BossHealthMultiplierForThirdBoss * (1 - playerData.instance.BossHealthReduction / 100);
+                Health *= DatabaseManager.BossHealthMultiplierForThirdBoss * (1 - playerData.instance.BossHealthReduction / 100);
             }
             else if (Level > 5)
             {
-                Hell *= DatabaseManager.BossHealthMultiplierForSecondBoss * (1 - playerData.instance.BossHealthReduction / 100);
+                Health *= DatabaseManager.BossHealthMultiplierForSecondBoss * (1 - playerData.instance.BossHealthReduction / 100);
             }
             else 
             {
-                Hell *= DatabaseManager.BossHealthMultiplierForFirstBoss * (1 - playerData.instance.BossHealthReduction / 100);
+                Health *= DatabaseManager.BossHealthMultiplierForFirstBoss * (1 - playerData.instance.BossHealthReduction / 100);
             }
 
         }
 
-        NoSaveData.instance.EnemyHealth = Hell;
+        NoSaveData.instance.EnemyHealth = Health;
     }
 
     public void ActivateAutoClicker()

@@ -200,10 +200,10 @@ public class ManagerOfTheGame : MonoBehaviour
     /// </summary>
     public void IsDisableClickAndDoubleAttackSpeed(bool IsDisableClick)
     {
-        bool acc = playerData.instance.IsDisableClickAndDoubleAttackSpeed;
+        bool WasDisableClick = playerData.instance.IsDisableClickAndDoubleAttackSpeed;
         playerData.instance.IsDisableClickAndDoubleAttackSpeed = IsDisableClick;
 
-        if(acc != playerData.instance.IsDisableClickAndDoubleAttackSpeed)
+        if(WasDisableClick != playerData.instance.IsDisableClickAndDoubleAttackSpeed)
         {
             if(playerData.instance.IsDisableClickAndDoubleAttackSpeed)
             {
@@ -279,7 +279,7 @@ public class ManagerOfTheGame : MonoBehaviour
             int EnemyLevel = playerData.instance.EnemiesMaxReachedLevel;
 
             //if the level that enemy going to be killed is boss level, use previous levels stats.
-            if (EnemyLevel % 5 == 0)
+            if (EnemyLevel % DatabaseManager.BossMonsterEveryLevel == 0)
             {
                 // Boss levels are multiples of 5; the level below is used instead, e.g. 20 becomes
                 // 19.
@@ -383,7 +383,7 @@ public class ManagerOfTheGame : MonoBehaviour
             {
                 for (int a = 0; a < (int)AccWorld.MyMods[i].TheFloatValue; a++)
                 {
-                    AccES.DropBook(6);
+                    AccES.DropBook((int)TypesOfCurrencies.DarkWater);
                 }
             }
             else if(EventName == "BookReward")
@@ -420,9 +420,9 @@ public class ManagerOfTheGame : MonoBehaviour
 
                     NewRelic.ChangeRarityToASpecificOne(AccWorld.MyMods[i].TheMod.RelatedRarity);
 
-                    ALLItemTypes AllCard = new ALLItemTypes(NewItem, null, null, NewRelic, null);
+                    ALLItemTypes AllRelic = new ALLItemTypes(NewItem, null, null, NewRelic, null);
 
-                    AccIM.AddItemToInventory(AllCard, true, -1, false, -1);
+                    AccIM.AddItemToInventory(AllRelic, true, -1, false, -1);
                 }
             }
             else if (EventName == "LegendaryWorld" || EventName == "EpicWorld" || EventName == "RareWorld")
@@ -434,9 +434,9 @@ public class ManagerOfTheGame : MonoBehaviour
 
                     NewWorld.ChangeRarityToASpecificOne(AccWorld.MyMods[i].TheMod.RelatedRarity);
 
-                    ALLItemTypes AllCard = new ALLItemTypes(NewItem, null, null, null, NewWorld);
+                    ALLItemTypes AllWorld = new ALLItemTypes(NewItem, null, null, null, NewWorld);
 
-                    AccIM.AddItemToInventory(AllCard, true, -1, false, -1);
+                    AccIM.AddItemToInventory(AllWorld, true, -1, false, -1);
                 }
             }
         }
@@ -476,7 +476,7 @@ public class ManagerOfTheGame : MonoBehaviour
 
             if(playerData.instance.HasDoneResetBefore == false)
             {
-                AccES.DropBook(1);
+                AccES.DropBook((int)TypesOfCurrencies.RarityChangerToRare);
                 AccES.DropPotion(false, 0, true);
             }
 
