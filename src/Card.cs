@@ -123,11 +123,9 @@ public class Card : Item {
     public void ChangeMultiplier() {
         // Unity's float Random.Range includes both ends, so the lowest and highest multipliers can
         // both be rolled.
-        var RandomDouble = Random.Range(DatabaseManager.LowestCardMulti, DatabaseManager.HighestCardMulti);
-        CardHeroDamageMultiplier = (float)RandomDouble;
+        CardHeroDamageMultiplier = Random.Range(DatabaseManager.LowestCardMulti, DatabaseManager.HighestCardMulti);
 
-        var SecondRandomDouble = Random.Range(DatabaseManager.LowestCardMulti, DatabaseManager.HighestCardMulti);
-        CardClickDamageMultiplier = (float)SecondRandomDouble;
+        CardClickDamageMultiplier = Random.Range(DatabaseManager.LowestCardMulti, DatabaseManager.HighestCardMulti);
 
         SetStatsValues();
     }

@@ -34,8 +34,8 @@ public class RealMod
             return;
         }
 
-        double BiggerNumber = UnityEngine.Random.Range(DatabaseManager.LowestCardMulti, DatabaseManager.HighestCardMulti);
-        TheFloatValue = (float)Math.Round(BiggerNumber, 2);
+        double RandomMultiplier = UnityEngine.Random.Range(DatabaseManager.LowestCardMulti, DatabaseManager.HighestCardMulti);
+        TheFloatValue = (float)Math.Round(RandomMultiplier, 2);
         // ValueMultiplier is the roll divided by the sum of both bounds, plus 1. Example: bounds 1
         // and 3 and a roll of 2 give 1 + 2/4 = 1.5.
         ValueMultiplier = 1 + (TheFloatValue / (DatabaseManager.LowestCardMulti + DatabaseManager.HighestCardMulti));
@@ -51,8 +51,8 @@ public class RealMod
             TheDoubleValue = DatabaseManager.HeroDamageOfRelic(TheLevel, TheFloatValue);
         }
 
-        string LoweringNumberNotation = FunctionsNeeded.instance.DisplayNumberAsNumberSuffix(TheDoubleValue * playerData.instance.PlayerTotalDamageMultiplier);
-        ModDisplayCorrected = TheMod.ModDisplayName.Replace("#VALUE#", LoweringNumberNotation);
+        string ValueAsString = FunctionsNeeded.instance.DisplayNumberAsNumberSuffix(TheDoubleValue * playerData.instance.PlayerTotalDamageMultiplier);
+        ModDisplayCorrected = TheMod.ModDisplayName.Replace("#VALUE#", ValueAsString);
     }
 
     // We don't save the Values + Multi(cause multi will change). We do the math for the value here
@@ -118,8 +118,8 @@ public class RealMod
         }
 
         // Throws if ModValues has no entry for the chosen key.
-        float PeakValue = UnityEngine.Random.Range(TheMod.ModValues[ModValueKeyName].Minimum, TheMod.ModValues[ModValueKeyName].Maximum);
-        TheFloatValue = (float)Math.Round(PeakValue, TheMod.RoundToNearest);
+        float RandomValue = UnityEngine.Random.Range(TheMod.ModValues[ModValueKeyName].Minimum, TheMod.ModValues[ModValueKeyName].Maximum);
+        TheFloatValue = (float)Math.Round(RandomValue, TheMod.RoundToNearest);
         // A Minimum of 0 makes this division give infinity or NaN.
         ValueMultiplier = TheFloatValue / TheMod.ModValues[ModValueKeyName].Minimum;
         ModDisplayCorrected = TheMod.ModDisplayName.Replace("#VALUE#", TheFloatValue.ToString());
@@ -174,31 +174,28 @@ public class RealMod
             }
         }
 
-        string Secondness = string.Empty;
-        string Here = string.Empty;
-        string There = string.Empty;
+        string TextLowest = string.Empty;
+        string TextHigher = string.Empty;
 
         if (TheMod.ModFunctionName == "FlatClickDamage")
         {
-            Here = FunctionsNeeded.instance.DisplayNumberAsNumberSuffix(DatabaseManager.ClickDamageOfRelic(TheLevel, DatabaseManager.LowestCardMulti) * playerData.instance.PlayerTotalDamageMultiplier);
-            There = FunctionsNeeded.instance.DisplayNumberAsNumberSuffix(DatabaseManager.ClickDamageOfRelic(TheLevel, DatabaseManager.HighestCardMulti) * playerData.instance.PlayerTotalDamageMultiplier);
+            TextLowest = FunctionsNeeded.instance.DisplayNumberAsNumberSuffix(DatabaseManager.ClickDamageOfRelic(TheLevel, DatabaseManager.LowestCardMulti) * playerData.instance.PlayerTotalDamageMultiplier);
+            TextHigher = FunctionsNeeded.instance.DisplayNumberAsNumberSuffix(DatabaseManager.ClickDamageOfRelic(TheLevel, DatabaseManager.HighestCardMulti) * playerData.instance.PlayerTotalDamageMultiplier);
         }
         else if (TheMod.ModFunctionName == "FlatHeroDamage")
         {
-            Here = FunctionsNeeded.instance.DisplayNumberAsNumberSuffix(DatabaseManager.HeroDamageOfRelic(TheLevel, DatabaseManager.LowestCardMulti) * playerData.instance.PlayerTotalDamageMultiplier);
-            There = FunctionsNeeded.instance.DisplayNumberAsNumberSuffix(DatabaseManager.HeroDamageOfRelic(TheLevel, DatabaseManager.HighestCardMulti) * playerData.instance.PlayerTotalDamageMultiplier);
+            TextLowest = FunctionsNeeded.instance.DisplayNumberAsNumberSuffix(DatabaseManager.HeroDamageOfRelic(TheLevel, DatabaseManager.LowestCardMulti) * playerData.instance.PlayerTotalDamageMultiplier);
+            TextHigher = FunctionsNeeded.instance.DisplayNumberAsNumberSuffix(DatabaseManager.HeroDamageOfRelic(TheLevel, DatabaseManager.HighestCardMulti) * playerData.instance.PlayerTotalDamageMultiplier);
         }
         else
         {
             float First = (float)Math.Round(TheMod.ModValues[ModValueKeyName].Minimum, TheMod.RoundToNearest);
             float Second = (float)Math.Round(TheMod.ModValues[ModValueKeyName].Maximum, TheMod.RoundToNearest);
 
-            Here = First.ToString();
-            There = Second.ToString();
+            TextLowest = First.ToString();
+            TextHigher = Second.ToString();
         }
 
-        Secondness = "(" + Here + " - " + There + ")";
-
-        return Secondness;
+        return "(" + TextLowest + " - " + TextHigher + ")";
     }
 }

@@ -36,13 +36,13 @@ public class Relic : Item
     public void RerollRarityAndMods()
     {
         // Reroll the ItemRarity
-        float GoingThroughRarityChances = UnityEngine.Random.Range(1f, playerData.instance.RarityChanceToDrop.Values.Sum());
-        float Owo = 0;
+        float MyRarityRandomValue = UnityEngine.Random.Range(1f, playerData.instance.RarityChanceToDrop.Values.Sum());
+        float MyRarityCountingVariable = 0;
         for (int i = 0; i < playerData.instance.RarityChanceToDrop.Count; i++)
         {
-            Owo += playerData.instance.RarityChanceToDrop[(Rarity)i];
+            MyRarityCountingVariable += playerData.instance.RarityChanceToDrop[(Rarity)i];
 
-            if (GoingThroughRarityChances <= Owo)
+            if (MyRarityRandomValue <= MyRarityCountingVariable)
             {
                 ItemRarity = (Rarity)i;
                 break;
@@ -57,54 +57,54 @@ public class Relic : Item
 
     public void GainNewModsAndRemoveCurrent()
     {
-        List<Mod> Setter = new List<Mod>();
+        List<Mod> ChosenMods = new List<Mod>();
         MyMods = new List<RealMod>();
 
         // AddiDamage is always the first mod, so a rarity needs at least one mod.
-        Setter.Add(DatabaseManager.ModsDict["AddiDamage"]);
+        ChosenMods.Add(DatabaseManager.ModsDict["AddiDamage"]);
 
         for (int i = 0; i < (DatabaseManager.NumberOfModsPerRarity[ItemRarity] - 1); i++)
         {
             int x = UnityEngine.Random.Range(0, DatabaseManager.ModsDict.Count);
-            Mod OwoUwU = DatabaseManager.ModsDict[DatabaseManager.ModsNames[x]];
+            Mod MyMod = DatabaseManager.ModsDict[DatabaseManager.ModsNames[x]];
 
             // Redraws until the mod is unused. The count per rarity must not be more than the
             // number of mods, or this loop never ends.
-            while (Setter.Contains(OwoUwU))
+            while (ChosenMods.Contains(MyMod))
             {
                 x = UnityEngine.Random.Range(0, DatabaseManager.ModsDict.Count);
-                OwoUwU = DatabaseManager.ModsDict[DatabaseManager.ModsNames[x]];
+                MyMod = DatabaseManager.ModsDict[DatabaseManager.ModsNames[x]];
             }
 
-            Setter.Add(OwoUwU);
+            ChosenMods.Add(MyMod);
         }
 
-        for (int i = 0; i < Setter.Count; i++)
+        for (int i = 0; i < ChosenMods.Count; i++)
         {
-            MyMods.Add(new RealMod(Setter[i], RelicLevel));
+            MyMods.Add(new RealMod(ChosenMods[i], RelicLevel));
         }
     }
 
     private void AddASingleMod()
     {
-        List<Mod> Setter = new List<Mod>();
+        List<Mod> ChosenMods = new List<Mod>();
 
         for (int i = 0; i < MyMods.Count; i++)
         {
-            Setter.Add(DatabaseManager.ModsDict[MyMods[i].TheMod.ModFunctionName]);
+            ChosenMods.Add(DatabaseManager.ModsDict[MyMods[i].TheMod.ModFunctionName]);
         }
 
         // The same unique redraw loop, so adding a mod needs at least one mod still unused.
         int x = UnityEngine.Random.Range(0, DatabaseManager.ModsDict.Count);
-        Mod OwoUwU = DatabaseManager.ModsDict[DatabaseManager.ModsNames[x]];
+        Mod MyMod = DatabaseManager.ModsDict[DatabaseManager.ModsNames[x]];
 
-        while (Setter.Contains(OwoUwU))
+        while (ChosenMods.Contains(MyMod))
         {
             x = UnityEngine.Random.Range(0, DatabaseManager.ModsDict.Count);
-            OwoUwU = DatabaseManager.ModsDict[DatabaseManager.ModsNames[x]];
+            MyMod = DatabaseManager.ModsDict[DatabaseManager.ModsNames[x]];
         }
 
-        MyMods.Add(new RealMod(OwoUwU, RelicLevel));
+        MyMods.Add(new RealMod(MyMod, RelicLevel));
     }
 
     private void RemoveLastAddedMod()
@@ -117,14 +117,14 @@ public class Relic : Item
     public void ChangeRarityToRandomOne()
     {
         // Reroll the ItemRarity
-        float GoingThroughRarityChances = UnityEngine.Random.Range(1f, playerData.instance.RarityChanceToDrop.Values.Sum());
-        float Owo = 0;
+        float MyRarityRandomValue = UnityEngine.Random.Range(1f, playerData.instance.RarityChanceToDrop.Values.Sum());
+        float MyRarityCountingVariable = 0;
         Rarity OldRarity = ItemRarity;
         for (int i = 0; i < playerData.instance.RarityChanceToDrop.Count; i++)
         {
-            Owo += playerData.instance.RarityChanceToDrop[(Rarity)i];
+            MyRarityCountingVariable += playerData.instance.RarityChanceToDrop[(Rarity)i];
 
-            if (GoingThroughRarityChances <= Owo)
+            if (MyRarityRandomValue <= MyRarityCountingVariable)
             {
                 ItemRarity = (Rarity)i;
                 break;

@@ -43,7 +43,7 @@ public class World : Item {
     }
     public void RerollRarityAndMods() {
         //first we get our new rarity
-        float MyRayytyRandomValue = Random.Range(1f, playerData.instance.RarityChanceToDrop.Values.Sum());
+        float MyRarityRandomValue = Random.Range(1f, playerData.instance.RarityChanceToDrop.Values.Sum());
         float MyRarityCountingVariable = 0;
 
         //now we need to know in which interval we are
@@ -52,7 +52,7 @@ public class World : Item {
             // of 75 passes 60 but is at most 90, so it picks rarity 1. The dictionary keys must be
             // the rarities 0 to Count-1.
             MyRarityCountingVariable += playerData.instance.RarityChanceToDrop[(Rarity)i];
-            if (MyRayytyRandomValue <= MyRarityCountingVariable) {
+            if (MyRarityRandomValue <= MyRarityCountingVariable) {
                 ItemRarity = (Rarity)i;
                 break;
             }
@@ -71,14 +71,14 @@ public class World : Item {
         List<Mod> ChosenMods = new List<Mod>();
         MyMods = new List<RealMod>();
         Dictionary<string, Mod> TempDictOfMods = new Dictionary<string, Mod>(DatabaseManager.WorldsModsDict);
-        List<string> ListOfChosenNames = new List<string>(DatabaseManager.WorldsModsNames);
+        List<string> ListOfAvailableNames = new List<string>(DatabaseManager.WorldsModsNames);
 
         // The card reward is always present, always first, and always valued at 100. It is removed
         // from both pools so it cannot be drawn again, and the loop below runs one time fewer than
         // the rarity's mod count.
         MyMods.Add(new RealMod(TempDictOfMods["CardReward"], 100));
 
-        ListOfChosenNames.Remove("CardReward");
+        ListOfAvailableNames.Remove("CardReward");
         TempDictOfMods.Remove("CardReward");
 
         //now we get our mods
@@ -93,9 +93,9 @@ public class World : Item {
             for (int j = 0; j < TempDictOfMods.Count; j++) {
                 // Index j reads the name list and looks it up in the dictionary. The two pools
                 // must hold the same names, which is why every removal touches both of them.
-                MyWeightRandomVariableCounter += TempDictOfMods[ListOfChosenNames[j]].WeightChance;
+                MyWeightRandomVariableCounter += TempDictOfMods[ListOfAvailableNames[j]].WeightChance;
                 if (MyWeightRandomValue <= MyWeightRandomVariableCounter) {
-                    MyChosenModName = ListOfChosenNames[j];
+                    MyChosenModName = ListOfAvailableNames[j];
                     break;
                 }
             }
@@ -112,9 +112,9 @@ public class World : Item {
 
                 //we try to find our random weight
                 for (int j = 0; j < TempDictOfMods.Count; j++) {
-                    MyWeightRandomVariableCounter += TempDictOfMods[ListOfChosenNames[j]].WeightChance;
+                    MyWeightRandomVariableCounter += TempDictOfMods[ListOfAvailableNames[j]].WeightChance;
                     if (MyWeightRandomValue <= MyWeightRandomVariableCounter) {
-                        MyChosenModName = ListOfChosenNames[j];
+                        MyChosenModName = ListOfAvailableNames[j];
                         break;
                     }
                 }
@@ -126,7 +126,7 @@ public class World : Item {
             // Each chosen mod leaves both pools, so later draws only see unpicked mods and their
             // weights.
             ChosenMods.Add(MyMod);
-            ListOfChosenNames.Remove(MyChosenModName);
+            ListOfAvailableNames.Remove(MyChosenModName);
             TempDictOfMods.Remove(MyChosenModName);
         }
         //we have unique mods
@@ -207,7 +207,7 @@ public class World : Item {
 
     public void ChangeRarityToRandomOne() {
         //first we get our new rarity
-        float MyRayytyRandomValue = Random.Range(1f, playerData.instance.RarityChanceToDrop.Values.Sum());
+        float MyRarityRandomValue = Random.Range(1f, playerData.instance.RarityChanceToDrop.Values.Sum());
         float MyRarityCountingVariable = 0;
         // The old rarity is kept so that only the difference in mod count gets added or removed.
         Rarity OldRarity = ItemRarity;
@@ -215,7 +215,7 @@ public class World : Item {
         //now we need to know in which interval we are
         for (int i = 0; i < playerData.instance.RarityChanceToDrop.Count; i++) {
             MyRarityCountingVariable += playerData.instance.RarityChanceToDrop[(Rarity)i];
-            if (MyRayytyRandomValue <= MyRarityCountingVariable) {
+            if (MyRarityRandomValue <= MyRarityCountingVariable) {
                 ItemRarity = (Rarity)i;
                 break;
             }
