@@ -56,7 +56,7 @@ public class CastingManager : MonoBehaviour {
     /// branches below. Rewards that are still locked fall back to Damage.
     /// </summary>
     CastingFunctions PickRandomFunction() {
-        CastingFunctions HasResult = CastingFunctions.Damage;
+        CastingFunctions Result = CastingFunctions.Damage;
         float sum = 0;
         float Summation = 0;
         foreach (CastingFunctions AccKey in playerData.instance.CastingDropRate.Keys) {
@@ -66,29 +66,29 @@ public class CastingManager : MonoBehaviour {
         var playerAccess = playerData.instance;
         // The draw starts at 1, not 0, so weights are assumed to be on a scale where a total below
         // 1 does not occur.
-        float RoundedRandom = Random.Range(1f, Summation);
+        float RandomValue = Random.Range(1f, Summation);
         for (int i = 0; i < playerAccess.CastingDropRate.Count; i++) {
             sum += playerAccess.CastingDropRate[(CastingFunctions)i];
-            if (RoundedRandom <= sum) {
+            if (RandomValue <= sum) {
                 if (i == 0) {
-                    HasResult = CastingFunctions.Damage;
+                    Result = CastingFunctions.Damage;
                 } else if (i == 1) {
-                    HasResult = CastingFunctions.Potion;
+                    Result = CastingFunctions.Potion;
                 } else if (i == 2 && playerAccess.EnemiesMaxReachedLevel >= playerAccess.EquipmentUnlockLevel) {
-                    HasResult = CastingFunctions.Equipment;
+                    Result = CastingFunctions.Equipment;
                 } else if (i == 3 && playerAccess.EnemiesMaxReachedLevel >= playerAccess.BookUnlockLevel) {
-                    HasResult = CastingFunctions.Book;
+                    Result = CastingFunctions.Book;
                 } else if (i == 4 && playerAccess.EnemiesMaxReachedLevel >= playerAccess.DungeonUnlockLevel) {
-                    HasResult = CastingFunctions.World;
+                    Result = CastingFunctions.World;
                 } else if (i == 5 && playerAccess.EnemiesMaxReachedLevel >= playerAccess.EquipmentUnlockLevel) {
-                    HasResult = CastingFunctions.Gold;
+                    Result = CastingFunctions.Gold;
                 } else {
-                    HasResult = CastingFunctions.Damage;
+                    Result = CastingFunctions.Damage;
                 }
                 break;
             }
         }
-        return HasResult;
+        return Result;
     }
     void DoCast() {
         if (IsCasting == true) {
@@ -97,7 +97,7 @@ public class CastingManager : MonoBehaviour {
                 FinishCasting();
             }
             // Clamped so the bar never overfills on the frame the timer passes Cooldown.
-            Percentage = TimerForCasting / (float)Cooldown;
+            Percentage = TimerForCasting / Cooldown;
             if (Percentage > 1.0f)
                 Percentage = 1.0f;
             CastingBar.fillAmount = Percentage;

@@ -55,9 +55,7 @@ public class FloatingNumbersManager : MonoBehaviour
         }
         GameObject LntG = Instantiate(FloatingNormal[Type], transform);
         LntG.transform.position = Pos;
-        TextSelfFloating TSF = LntG.GetComponent<TextSelfFloating>();
-        
-        TSF.TakeInfo(TextP);
+        LntG.GetComponent<TextSelfFloating>().TakeInfo(TextP);
 
     }
 }

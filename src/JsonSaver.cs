@@ -24,8 +24,7 @@ public class JsonSaver : MonoBehaviour {
     public static object ReadObjectFromStream(Stream inputStream)
     {
         StreamReader reader = new StreamReader(inputStream, Encoding.UTF8);
-        object ret = JsonUtility.FromJson<playerData>(reader.ReadToEnd()); //Deserialize
-        return ret;
+        return JsonUtility.FromJson<playerData>(reader.ReadToEnd()); //Deserialize
     }
 
     /// <summary>
@@ -46,8 +45,7 @@ public class JsonSaver : MonoBehaviour {
         rijndael.KeySize = keySize;
         // The caller must dispose the returned stream so the final padded block is written.
         // Disposing it also closes outputStream.
-        CryptoStream cs = new CryptoStream(outputStream, rijndael.CreateEncryptor(key, IV), CryptoStreamMode.Write);
-        return cs; //Return it for use
+        return new CryptoStream(outputStream, rijndael.CreateEncryptor(key, IV), CryptoStreamMode.Write); //Return it for use
     }
 
     public static CryptoStream CreateDecryptionStream(byte[] key, Stream inputStream)
@@ -60,8 +58,7 @@ public class JsonSaver : MonoBehaviour {
         }
         Rijndael rijndael = new RijndaelManaged(); //Setup decryption system
         rijndael.KeySize = keySize;
-        CryptoStream cs = new CryptoStream(inputStream, rijndael.CreateDecryptor(key, IV), CryptoStreamMode.Read);
-        return cs; //Return it for use
+        return new CryptoStream(inputStream, rijndael.CreateDecryptor(key, IV), CryptoStreamMode.Read); //Return it for use
     }
 
     // Use this for initialization

@@ -30,7 +30,7 @@ public class TextSelfFloating : MonoBehaviour
     private List<bool> Options = new List<bool>();
     float verticlaIncremental = 0;
 
-    private bool MyBool = false;
+    private bool IsOptionEnabled = false;
 
     // Start is called before the first frame update
     void Start()
@@ -65,16 +65,16 @@ public class TextSelfFloating : MonoBehaviour
         Options.Add(FloatRight);
         Options.Add(FloatLeft);
 
-        MyBool = Options[OptionNumber];
+        IsOptionEnabled = Options[OptionNumber];
 
         // The retry loop runs only when at least one direction is enabled, otherwise it would
         // never end. With none enabled, the first random pick is kept and still used.
         if (FloatUp || FloatRight || FloatLeft)
         {
-            while (MyBool == false)
+            while (IsOptionEnabled == false)
             {
                 OptionNumber = Random.Range(0, 3);
-                MyBool = Options[OptionNumber];
+                IsOptionEnabled = Options[OptionNumber];
             }
         }
 

@@ -103,14 +103,14 @@ public class TooltipManager : MonoBehaviour
         // becomes +220, and +295 becomes -220.
         if (IsComparer)
         {
-            float ff = BackgroundRect.sizeDelta.x + 15;
+            float ComparerShift = BackgroundRect.sizeDelta.x + 15;
             if (WhichCorner == 1 || WhichCorner == 4)
             {
-                TakenVec2.x += ff;
+                TakenVec2.x += ComparerShift;
             }
             else
             {
-                TakenVec2.x -= ff;
+                TakenVec2.x -= ComparerShift;
             }
         }
 
@@ -132,8 +132,7 @@ public class TooltipManager : MonoBehaviour
         {
             if (TheItem.TheRelic != null)
             {
-                string name = NameText.text + " (Equipped)";
-                NameText.text = name;
+                NameText.text += " (Equipped)";
             }
         }
 
@@ -333,7 +332,7 @@ public class TooltipManager : MonoBehaviour
     {
         // Alt toggles the percent view and redraws at once. At enemy level 15 or below the key
         // does nothing.
-        if ((Input.GetKeyDown(KeyCode.LeftAlt) || Input.GetKeyDown(KeyCode.RightAlt)))
+        if (Input.GetKeyDown(KeyCode.LeftAlt) || Input.GetKeyDown(KeyCode.RightAlt))
         {
             if (playerData.instance.EnemiesMaxReachedLevel > 15)
             {

@@ -36,13 +36,13 @@ public class TreeHoverer : MonoBehaviour
     {
         InformationOfAPoint(ThePoint);
 
-        Vector2 BGPosition = BackgroundRect.sizeDelta;
+        Vector2 BGSize = BackgroundRect.sizeDelta;
         
         if(Pos.y > 0)
         {
             HovererFather.transform.position = new Vector2(Pos.x - HovererOriginalSize.x/2 - TreePointSize.x,Pos.y);
         }else{
-            HovererFather.transform.position = new Vector2(Pos.x - HovererOriginalSize.x/2 - TreePointSize.x,Pos.y + BGPosition.y);
+            HovererFather.transform.position = new Vector2(Pos.x - HovererOriginalSize.x/2 - TreePointSize.x,Pos.y + BGSize.y);
         }
 
     }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using TextMeshProUGUI = TMPro.TextMeshProUGUI;
+using TMPro;
 
 /// <summary>
 /// Builds the three eight-point trees from the PointTree assets under Resources/TreePoints and

@@ -51,15 +51,15 @@ public class TreeSelfer : MonoBehaviour
     {
         if (MyPoint.WhichTree == 0)
         {
-            MyImage.fillAmount = (float)playerData.instance.FirstTreeProgress[MyPoint.PlaceInTree] / (float)MyPoint.MaximumPoint;
+            MyImage.fillAmount = (float)playerData.instance.FirstTreeProgress[MyPoint.PlaceInTree] / MyPoint.MaximumPoint;
         }
         else if (MyPoint.WhichTree == 1)
         {
-            MyImage.fillAmount = (float)playerData.instance.SecondTreeProgress[MyPoint.PlaceInTree] / (float)MyPoint.MaximumPoint;
+            MyImage.fillAmount = (float)playerData.instance.SecondTreeProgress[MyPoint.PlaceInTree] / MyPoint.MaximumPoint;
         }
         else if (MyPoint.WhichTree == 2)
         {
-            MyImage.fillAmount = (float)playerData.instance.ThirdTreeProgress[MyPoint.PlaceInTree] / (float)MyPoint.MaximumPoint;
+            MyImage.fillAmount = (float)playerData.instance.ThirdTreeProgress[MyPoint.PlaceInTree] / MyPoint.MaximumPoint;
         }
     }
 

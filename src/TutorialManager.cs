@@ -53,7 +53,7 @@ public class TutorialManager : MonoBehaviour {
         // Also expected to hold four entries (indices 12 to 15), which puts Casting at 16 and
         // Knowledge at 17.
         for (int i = 0; i < DatabaseManager.InventoryTabUnlockLevel.Length; i++) {
-            LevelsMilestones.Add((DatabaseManager.InventoryTabUnlockLevel[i]));
+            LevelsMilestones.Add(DatabaseManager.InventoryTabUnlockLevel[i]);
         }
         LevelsMilestones.Add(playerData.instance.CastingUnlockLevel);
         LevelsMilestones.Add(playerData.instance.KnowledgeUnlockLevel);
@@ -91,8 +91,7 @@ public class TutorialManager : MonoBehaviour {
 
     //Get the offset of the tooltip for the quarter of the target hinter
     Vector2 PosForAnchor(int WhichCorner, Vector2 SizeOfGo) {
-        Vector2 Pos;
-        Pos = new Vector2();
+        Vector2 Pos = new Vector2();
         if (WhichCorner == 2) 
             Pos = new Vector2(Tolerance, -SizeOfGo.y / 2);
         else if(WhichCorner == 1) 
@@ -177,7 +176,7 @@ public class TutorialManager : MonoBehaviour {
         string Message = "{Beat level ";
         int IndexOfTheClosest = -1;
         // Unlock levels at or above 10000 are never picked.
-        int ClosestTime = 10000;
+        int ClosestLevel = 10000;
         for (int i = 0; i < LevelsMilestones.Count; i++) {
             if (playerData.instance.HasDoneResetBefore == true) {
                 // After a rebirth, the Knowledge unlock (index 17) is skipped because it is
@@ -185,8 +184,8 @@ public class TutorialManager : MonoBehaviour {
                 if (i == 17) 
                     continue;
             } 
-            if(playerData.instance.EnemiesMaxReachedLevel < LevelsMilestones[i] && LevelsMilestones[i]< ClosestTime) {
-                ClosestTime = LevelsMilestones[i];
+            if(playerData.instance.EnemiesMaxReachedLevel < LevelsMilestones[i] && LevelsMilestones[i]< ClosestLevel) {
+                ClosestLevel = LevelsMilestones[i];
                 IndexOfTheClosest = i;
             }
         }
