@@ -235,23 +235,8 @@ public class DatabaseManager : MonoBehaviour
     /// </summary>
     public void AwakeMe()
     {
-        ModsDict = new Dictionary<string, Mod>();
-        ModsNames = new List<string>();
-        foreach (Mod TheMod in Resources.LoadAll<Mod>("Mods"))
-        {
-            FillModValues(TheMod);
-            ModsDict.Add(TheMod.ModFunctionName, TheMod);
-            ModsNames.Add(TheMod.ModFunctionName);
-        }
-
-        WorldsModsDict = new Dictionary<string, Mod>();
-        WorldsModsNames = new List<string>();
-        foreach (Mod TheMod in Resources.LoadAll<Mod>("WorldsMods"))
-        {
-            FillModValues(TheMod);
-            WorldsModsDict.Add(TheMod.ModFunctionName, TheMod);
-            WorldsModsNames.Add(TheMod.ModFunctionName);
-        }
+        ModsDict = LoadMods("Mods", out ModsNames);
+        WorldsModsDict = LoadMods("WorldsMods", out WorldsModsNames);
 
         AchievementsDict = new Dictionary<string, Achievement>();
         foreach (Achievement Ach in Resources.LoadAll<Achievement>("Achievements").OrderBy(a => a.AchType).ThenBy(a => int.Parse(a.AchValue)))
@@ -265,6 +250,23 @@ public class DatabaseManager : MonoBehaviour
             Item Father = new Item(BookNamesInOrder[i], ItemMainType.Currency, Rarity.Normal);
             CurrenciesList.Add(new Currency(Father, (TypesOfCurrencies)i));
         }
+    }
+
+    /// <summary>
+    /// Loads the mods of one Resources folder with their value ranges filled, keyed and listed by
+    /// function name.
+    /// </summary>
+    private static Dictionary<string, Mod> LoadMods(string Folder, out List<string> Names)
+    {
+        Dictionary<string, Mod> Dict = new Dictionary<string, Mod>();
+        Names = new List<string>();
+        foreach (Mod TheMod in Resources.LoadAll<Mod>(Folder))
+        {
+            FillModValues(TheMod);
+            Dict.Add(TheMod.ModFunctionName, TheMod);
+            Names.Add(TheMod.ModFunctionName);
+        }
+        return Dict;
     }
 
     /// <summary>
